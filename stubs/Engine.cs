@@ -5,6 +5,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using GoogleMobileAds.Api;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
@@ -54,7 +55,8 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Drops every object, kept ones too, and the preferences, as a fresh start of the player.
+        /// Drops every object, kept ones too, the preferences and the ads on screen, as a fresh start
+        /// of the player.
         /// </summary>
         public static void Reset()
         {
@@ -68,6 +70,8 @@ namespace UnityEngine
             PlayerPrefs.DeleteAll();
             RemoteSettings.Load(new string[0]);
             EventSystem.current.currentSelectedGameObject = null;
+            BannerView.Shown = null;
+            InterstitialAd.Shown = null;
         }
 
         /// <summary>

@@ -46,7 +46,7 @@ namespace GoogleMobileAds.Api
         /// <summary>
         /// The banner on screen, if any.
         /// </summary>
-        public static BannerView Shown { get; private set; }
+        public static BannerView Shown { get; internal set; }
 
         public event EventHandler<EventArgs> OnAdLoaded;
 
@@ -101,7 +101,7 @@ namespace GoogleMobileAds.Api
         /// <summary>
         /// The interstitial on screen until the player closes it, if any.
         /// </summary>
-        public static InterstitialAd Shown { get; private set; }
+        public static InterstitialAd Shown { get; internal set; }
 
         public event EventHandler<EventArgs> OnAdClosed;
 
