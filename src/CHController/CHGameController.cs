@@ -31,7 +31,7 @@ namespace CHController
     void Awake()
     {
       this.loadingGame = false;
-      this.currentLevel = 0;
+      this.currentLevel = CHPlayerPreferences.CurrentLevel - 1;
       this.audioSource = GetComponent<AudioSource>();
 
       if(CHPlayerPreferences.DisplayTutorials 
