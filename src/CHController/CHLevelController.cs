@@ -92,6 +92,7 @@ namespace CHController
     
     public void ScaleUp()
     {
+      StartCoroutine(SwitchBackground());
       if (!animator)
       {
         return;
