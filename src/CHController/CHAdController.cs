@@ -127,6 +127,7 @@ namespace CHController
         return;
       }
       
+      PauseMusic();
       interstitial.Show();
     }
 
@@ -136,6 +137,7 @@ namespace CHController
       // Resetting the counter and loading a fresh ad here means each interstitial is shown at most
       // once.
       CHPlayerPreferences.GamesPlayedSinceLastAd = 0;
+      PlayMusic();
       if(interstitial != null) 
       {
         interstitial.Destroy();
