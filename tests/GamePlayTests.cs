@@ -29,6 +29,14 @@ namespace Tests
             Assert.True(Find("Board2"));
             Assert.Equal("2", Get<Text>("LevelName").text);
             Assert.Equal(2, CHPlayerPreferences.UnlockedLevels);
+
+            // Chip colours are 1-based over the twelve colour palette.
+            CHPlayerPreferences.CurrentLevel = 4;
+            Open("GamePlay");
+            Get<CHChip>("Chip2").ColorIndex = 12;
+            Assert.NotEqual(Get<Image>("Chip1").color, Get<Image>("Chip2").color);
+            Get<CHChip>("Chip2").ColorIndex = 0;
+            Assert.Equal(Get<Image>("Chip1").color, Get<Image>("Chip2").color);
         }
 
         [Fact]

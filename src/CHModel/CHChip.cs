@@ -137,9 +137,9 @@ namespace CHModel
             int count = colors.Count;
             if (count <= 0)
                 return;
-            // ColorIndex is 1-based here: index 3 reads entry 2; values at or above the palette
+            // ColorIndex is 1-based here: index 3 reads entry 2; values outside 1 to the palette
             // size use entry 0.
-            int i = colorIndex >= count ? 0 : colorIndex - 1;
+            int i = colorIndex > count || colorIndex < 1 ? 0 : colorIndex - 1;
             if (baseImage)
             {
                 baseImage.color = colors[i];

@@ -211,6 +211,9 @@ namespace UnityEngine.UI.Extensions
 
         public int CurrentScreen()
         {
+            // With one page the width is 0, and that page is the only one.
+            if (_containerSize == 0)
+                return 0;
             // Page from the left offset: with 3 pages and width 2000, offset 1500 gives 1500/2000
             // × 3 = 2.25, page 2.
             float absPoz = Math.Abs(_screensContainer.gameObject.GetComponent<RectTransform>().offsetMin.x);
