@@ -37,11 +37,11 @@ namespace CHController
       
       this.loadingGame = false;
       
-      CHPurchaseController adsController = CHPurchaseController.Instance;
-      adsController.Configure();
+      CHPurchaseController purchaseController = CHPurchaseController.Instance;
+      purchaseController.Configure();
       // The button is passed over so a completed purchase can disable it even when it arrives
       // later.
-      adsController.ButtonNoAds = ButtonNoAds;
+      purchaseController.ButtonNoAds = ButtonNoAds;
       
       bool soundState = CHPlayerPreferences.SoundEnabled;
       ButtonSoundOff.SetActive(!soundState);
@@ -51,7 +51,7 @@ namespace CHController
       // by the ad controller, so music is never doubled.
       if(!CHAdController.Instance.BackgroundMusic && BackgroundMusicPrefab)
       {
-        GameObject musicObj = (GameObject)Instantiate(BackgroundMusicPrefab, Vector3.zero, Quaternion.identity);
+        GameObject musicObj = Instantiate(BackgroundMusicPrefab, Vector3.zero, Quaternion.identity);
         BackgroundMusic = musicObj.GetComponent<AudioSource>();
         if(BackgroundMusic)
         {
@@ -128,14 +128,14 @@ namespace CHController
     
     public void DisableAds()
     {
-      CHPurchaseController adsController = CHPurchaseController.Instance;
-      adsController.BuyProductNoAds();
+      CHPurchaseController purchaseController = CHPurchaseController.Instance;
+      purchaseController.BuyProductNoAds();
     }
     
     public void RestorePurchase()
     {
-      CHPurchaseController adsController = CHPurchaseController.Instance;
-      adsController.RestoreAllPurchases();
+      CHPurchaseController purchaseController = CHPurchaseController.Instance;
+      purchaseController.RestoreAllPurchases();
     }
 
     public void DisableSound()
