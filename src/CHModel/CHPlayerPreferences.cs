@@ -67,7 +67,7 @@ namespace CHModel
             get
             {
                 // Ads default to enabled: a missing key reads as 0.
-                return PlayerPrefs.GetInt(KeyDisableAd, 0) != 0 ? true : false;
+                return PlayerPrefs.GetInt(KeyDisableAd, 0) != 0;
             }
             set
             {
@@ -108,7 +108,7 @@ namespace CHModel
         {
             get
             {
-                return PlayerPrefs.GetInt(KeyDisplayTutorials, 1) != 0 ? true : false;
+                return PlayerPrefs.GetInt(KeyDisplayTutorials, 1) != 0;
             }
             set
             {
@@ -210,14 +210,10 @@ namespace CHModel
         {
             // Missing remote keys fall back to the defaults.
             interstitialAdInterval = RemoteSettings.GetInt("RSInterstitialAdInterval", RSDefaultInterstitialAdInterval);
-            string rsButtonColor1 = string.Empty;
-            string rsButtonColor2 = string.Empty;
-            string rsButtonColor3 = string.Empty;
-            string rsButtonColorDisabled = string.Empty;
-            rsButtonColor1 = RemoteSettings.GetString("RSLevelButtonFirstColor", RSDefaultLevelButtonFirstColor);
-            rsButtonColor2 = RemoteSettings.GetString("RSLevelButtonSecondColor", RSDefaultLevelButtonSecondColor);
-            rsButtonColor3 = RemoteSettings.GetString("RSLevelButtonThirdColor", RSDefaultLevelButtonThirdColor);
-            rsButtonColorDisabled = RemoteSettings.GetString("RSLevelButtonDisabledColor", RSDefaultLevelButtonDisabledColor);
+            string rsButtonColor1 = RemoteSettings.GetString("RSLevelButtonFirstColor", RSDefaultLevelButtonFirstColor);
+            string rsButtonColor2 = RemoteSettings.GetString("RSLevelButtonSecondColor", RSDefaultLevelButtonSecondColor);
+            string rsButtonColor3 = RemoteSettings.GetString("RSLevelButtonThirdColor", RSDefaultLevelButtonThirdColor);
+            string rsButtonColorDisabled = RemoteSettings.GetString("RSLevelButtonDisabledColor", RSDefaultLevelButtonDisabledColor);
             Color color;
             // A value that fails to parse keeps the previous colour; buttons already awake keep
             // the colour they cached.
