@@ -69,13 +69,13 @@ namespace UnityEngine.UI.Extensions
                 {
                     // Records each page's content position by setting the normalized scroll: with
                     // 4 pages, page 2 sits at 2/3.
-                    _scroll_rect.horizontalNormalizedPosition = (float)i / (float)(_screens - 1);
+                    _scroll_rect.horizontalNormalizedPosition = (float)i / (_screens - 1);
                     _positions.Add(_screensContainer.localPosition);
                 }
             }
 
             // _startingScreen is 1-based; 1 starts at the left edge.
-            _scroll_rect.horizontalNormalizedPosition = (float)(_startingScreen - 1) / (float)(_screens - 1);
+            _scroll_rect.horizontalNormalizedPosition = (float)(_startingScreen - 1) / (_screens - 1);
 
             // Content width as set by DistributePages; CurrentScreen uses it to map the offset to
             // a page.
@@ -231,7 +231,7 @@ namespace UnityEngine.UI.Extensions
                 {
                     // Each Pagination child must carry a Toggle; only the one at the current index
                     // is on.
-                    Pagination.transform.GetChild(i).GetComponent<Toggle>().isOn = (currentScreen == i) ? true : false;
+                    Pagination.transform.GetChild(i).GetComponent<Toggle>().isOn = currentScreen == i;
                 }
             }
         }
@@ -247,7 +247,7 @@ namespace UnityEngine.UI.Extensions
             for (; i < _screensContainer.transform.childCount; i++)
             {
                 var child = _screensContainer.transform.GetChild(i).gameObject;
-                RectTransform childRectTransform = child.gameObject.GetComponent<RectTransform>();
+                RectTransform childRectTransform = child.GetComponent<RectTransform>();
                 poz = offset + (i * pageWidth);
                 childRectTransform.anchoredPosition = new Vector2(poz, 0f);
                 childRectTransform.sizeDelta = new Vector2(pageSize.x, pageSize.y);
