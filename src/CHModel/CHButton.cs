@@ -3,7 +3,6 @@ using UnityEngine.UI;
 
 namespace CHModel
 {
-  using CHModel;
   using CHController;
 
   public class CHButton : MonoBehaviour

@@ -23,7 +23,7 @@ namespace CHModel
       {
         // Mixing the thread id into the tick-count seed keeps two threads created in the same tick
         // from producing identical sequences.
-        return RandomInstance ?? (RandomInstance = new Random(Environment.TickCount * 31 +                                                      Thread.CurrentThread.ManagedThreadId));
+        return RandomInstance ?? (RandomInstance = new Random(Environment.TickCount * 31 + Thread.CurrentThread.ManagedThreadId));
       }
     }
     #endregion
